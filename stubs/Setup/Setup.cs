@@ -16,8 +16,9 @@ static class Setup
             if (!RunInstallerAttribute.Yes.Equals(TypeDescriptor.GetAttributes(type)[typeof(RunInstallerAttribute)]))
                 continue;
             Installer installer = (Installer)Activator.CreateInstance(type);
-            // Mono's InstallContext keeps a leading "/" or "-" in a name, so none is given.
-            installer.Context = new InstallContext(null, new[] { "dir=" + Path.GetDirectoryName(Path.GetFullPath(args[1])) });
+            // Set directly: Mono's InstallContext lower-cases the values it parses.
+            installer.Context = new InstallContext();
+            installer.Context.Parameters["dir"] = Path.GetDirectoryName(Path.GetFullPath(args[1]));
             if (args[0] == "install")
                 installer.Install(new Hashtable());
             else
