@@ -26,6 +26,8 @@ namespace MsnBrimelin
 
 			using(RegistryKey k = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\MSNMessenger\\PerPassportSettings"))
 			{
+				if(k == null)
+					return;
 				string[] nn = k.GetSubKeyNames();
 				foreach(string n in nn)
 				{

@@ -102,6 +102,7 @@ namespace MsnBrimelin
         public void Dispose()
         {
             // The null check lets Dispose run more than once, from both Shutdown and the timer.
+            lock (this)
             if (timer != null)
             {
                 this.timer.Dispose();

@@ -63,9 +63,9 @@ namespace MsnBrimelin
 
             // This strips a document.write script wrapper and its quoting so that only the markup
             // remains.
-            content = grossContent.Replace("document.write", "")
-                .Replace("(", "").Replace(")", "")
-                .Replace("\\", "").Replace("\"", "").Replace(";", "");
+            content = grossContent.Replace("document.write(", "")
+                .Replace("\");", "")
+                .Replace("\\", "").Replace("\"", "");
 
             content = @"<?xml version=""1.0"" encoding=""utf-8"" ?>" + content;
 

@@ -53,6 +53,8 @@ namespace MsnBrimelin.Tests
             }
             Assert.Empty(Open("0").GetValueNames());
             Assert.Empty(Open("0").GetSubKeyNames());
+            Dispose();
+            Run(true);
         }
 
         [Fact]
