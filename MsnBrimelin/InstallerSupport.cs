@@ -28,8 +28,7 @@ namespace MsnBrimelin
 			{
 				if(k == null)
 					return;
-				string[] nn = k.GetSubKeyNames();
-				foreach(string n in nn)
+				foreach(string n in k.GetSubKeyNames())
 				{
 					// Install and Uninstall both skip subkey "0", so they touch the same profiles.
 					if(n=="0")
@@ -68,8 +67,7 @@ namespace MsnBrimelin
 			{
 				if(k == null)
 					return;
-				string[] nn = k.GetSubKeyNames();
-				foreach(string n in nn)
+				foreach(string n in k.GetSubKeyNames())
 				{
 					if(n=="0")
 						continue;
