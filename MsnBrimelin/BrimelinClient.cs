@@ -19,7 +19,7 @@ namespace MsnBrimelin
         {
             try
             {
-                HttpWebRequest wrq = WebRequest.Create(url) as HttpWebRequest;
+                WebRequest wrq = WebRequest.Create(url);
                 wrq.ContentType = "text/plain";
                 StreamReader sr = new StreamReader(wrq.GetResponse().GetResponseStream());
 
